@@ -1,0 +1,94 @@
+using CashCalCPlus;
+using Microsoft.Maui.Platform;
+using PrinceStars;
+
+namespace HotNewsUpdates
+{
+    public partial class App : Application
+    {
+
+        public App(IGraphicsServices g, IDeviceServices d)
+        {
+            InitializeComponent();
+
+            // Both mappers apply to every Entry and Picker in the app, not only the ones on these
+            // pages.
+            Microsoft.Maui.Handlers.EntryHandler.Mapper.AppendToMapping("Entry", (handler, view) =>
+            {
+                handler.PlatformView.SetBackgroundColor(Colors.Transparent.ToPlatform());// this line will remove the border
+
+            });
+            Microsoft.Maui.Handlers.PickerHandler.Mapper.AppendToMapping("Picker", (handler, view) =>
+            {
+                handler.PlatformView.SetBackgroundColor(Colors.Transparent.ToPlatform()); // this line will remove the border
+
+            });
+
+            AppGlobal.ProductLogoFileName = "s15c7e6f383330bc8506.pss";
+
+            AppGlobal.ProductID_Android = "YOUR_ANDROID_PRODUCT_ID";
+            AppGlobal.ProductID_WinUI = "YOUR_WINUI_PRODUCT_ID";
+            AppGlobal.ProductID_iOS = "";
+            AppGlobal.ProductID_macOS = "";
+
+            AppGlobal.CanIgnoreSSL = false;
+
+            // These lines are handed to every InitialSetUpInstructions page built below.
+            string[] sdf = { "Get updates of all the latest news in one place",
+                "News in multiple languages for all user convenience", "Easy switch to any country for the latest news updates",
+                "Search for any current news for instant updates worldwide", "Easy to share any news link to anyone"};
+
+            // A null status takes the last branch, which runs setup with an empty icon name.
+            var s = AppGlobal.GetStartUpStatus();
+            if (s != null)
+            {
+                // A status of SetupCompleted still goes through InitialSetUp, which receives the
+                // same instructions and CountrySettings target as a first start.
+                if (s == InitialisationStatus.RequiresSetUp || s == InitialisationStatus.SetupCompleted)
+                {
+                    var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
+                    var Sb = new InitialSetUp(false, "producticon.png", "", null, Sa);
+                    AppGlobal.InitialisePrinceStars(Sb, g, d, true);
+                    Application.Current.MainPage = Sb;
+                }
+                else if (s == InitialisationStatus.AppIsSetAsUnAvailable)
+                {
+
+                    var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
+                    // The same setup flow as above, but with true as the first argument for an
+                    // unavailable app.
+                    var Sb = new InitialSetUp(true, "producticon.png", "", null, Sa);
+                    AppGlobal.InitialisePrinceStars(Sb, g, d, true);
+                    Application.Current.MainPage = Sb;
+                }
+                else if (s == InitialisationStatus.AppVersionExpired)
+                {
+                    // On an expired or disabled version, an AppShell is passed into the status
+                    // page and PrinceStars is initialised with that page.
+                    var Sa = new AppVersionExpired(new AppShell());
+                    AppGlobal.InitialisePrinceStars(Sa, g, d, true);
+                    Application.Current.MainPage = Sa;
+                }
+                else if (s == InitialisationStatus.AppDisabled)
+                {
+                    var Sa = new AppDisabled(new AppShell());
+                    AppGlobal.InitialisePrinceStars(Sa, g, d, true);
+                    Application.Current.MainPage = Sa;
+                }
+                else
+                {
+                    // Any other status opens the AppShell directly without initialising
+                    // PrinceStars.
+                    MainPage = new AppShell();
+                }
+            }
+            else
+            {
+                var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
+                var Sb = new InitialSetUp(false, "", "", null, Sa);
+                AppGlobal.InitialisePrinceStars(Sb, g, d, true);
+                Application.Current.MainPage = Sb;
+            }
+        }
+    }
+}

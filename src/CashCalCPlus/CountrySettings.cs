@@ -1,6 +1,6 @@
 using HotNewsUpdates;
 using Microsoft.Maui.ApplicationModel;
-using PrinceStars;
+using LorraRo;
 using System;
 using System.Linq;
 
@@ -10,7 +10,7 @@ namespace CashCalCPlus
     /// Shown as the what's-new page after the setup instructions; its Start button is what marks
     /// setup as done.
     /// </summary>
-    public class CountrySettings : PrinceStarsPage
+    public class CountrySettings : LorraRoPage
     {
         public CountrySettings()
         {
@@ -55,7 +55,7 @@ namespace CashCalCPlus
             MainLayOut.Children.Add(TextLabel);
 
 
-            var SubmitButton = new PrinceStarsButton()
+            var SubmitButton = new LorraRoButton()
             {
                 Text = "Start",
                 HorizontalOptions = LayoutOptions.CenterAndExpand,

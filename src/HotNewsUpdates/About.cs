@@ -1,6 +1,6 @@
 using HotNewsUpdates;
 using Microsoft.Maui.Graphics;
-using PrinceStars;
+using LorraRo;
 
 namespace HotNewsUpdates;
 

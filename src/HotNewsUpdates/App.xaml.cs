@@ -1,6 +1,6 @@
 using CashCalCPlus;
 using Microsoft.Maui.Platform;
-using PrinceStars;
+using LorraRo;
 
 namespace HotNewsUpdates
 {
@@ -13,16 +13,20 @@ namespace HotNewsUpdates
 
             // Both mappers apply to every Entry and Picker in the app, not only the ones on these
             // pages.
+#if ANDROID
             Microsoft.Maui.Handlers.EntryHandler.Mapper.AppendToMapping("Entry", (handler, view) =>
             {
                 handler.PlatformView.SetBackgroundColor(Colors.Transparent.ToPlatform());// this line will remove the border
 
             });
+#endif
+#if ANDROID
             Microsoft.Maui.Handlers.PickerHandler.Mapper.AppendToMapping("Picker", (handler, view) =>
             {
                 handler.PlatformView.SetBackgroundColor(Colors.Transparent.ToPlatform()); // this line will remove the border
 
             });
+#endif
 
             AppGlobal.ProductLogoFileName = "s15c7e6f383330bc8506.pss";
 
@@ -48,7 +52,7 @@ namespace HotNewsUpdates
                 {
                     var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
                     var Sb = new InitialSetUp(false, "producticon.png", "", null, Sa);
-                    AppGlobal.InitialisePrinceStars(Sb, g, d, true);
+                    AppGlobal.InitialiseLorraRo(Sb, g, d, true);
                     Application.Current.MainPage = Sb;
                 }
                 else if (s == InitialisationStatus.AppIsSetAsUnAvailable)
@@ -58,27 +62,27 @@ namespace HotNewsUpdates
                     // The same setup flow as above, but with true as the first argument for an
                     // unavailable app.
                     var Sb = new InitialSetUp(true, "producticon.png", "", null, Sa);
-                    AppGlobal.InitialisePrinceStars(Sb, g, d, true);
+                    AppGlobal.InitialiseLorraRo(Sb, g, d, true);
                     Application.Current.MainPage = Sb;
                 }
                 else if (s == InitialisationStatus.AppVersionExpired)
                 {
                     // On an expired or disabled version, an AppShell is passed into the status
-                    // page and PrinceStars is initialised with that page.
+                    // page and LorraRo is initialised with that page.
                     var Sa = new AppVersionExpired(new AppShell());
-                    AppGlobal.InitialisePrinceStars(Sa, g, d, true);
+                    AppGlobal.InitialiseLorraRo(Sa, g, d, true);
                     Application.Current.MainPage = Sa;
                 }
                 else if (s == InitialisationStatus.AppDisabled)
                 {
                     var Sa = new AppDisabled(new AppShell());
-                    AppGlobal.InitialisePrinceStars(Sa, g, d, true);
+                    AppGlobal.InitialiseLorraRo(Sa, g, d, true);
                     Application.Current.MainPage = Sa;
                 }
                 else
                 {
                     // Any other status opens the AppShell directly without initialising
-                    // PrinceStars.
+                    // LorraRo.
                     MainPage = new AppShell();
                 }
             }
@@ -86,7 +90,7 @@ namespace HotNewsUpdates
             {
                 var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
                 var Sb = new InitialSetUp(false, "", "", null, Sa);
-                AppGlobal.InitialisePrinceStars(Sb, g, d, true);
+                AppGlobal.InitialiseLorraRo(Sb, g, d, true);
                 Application.Current.MainPage = Sb;
             }
         }

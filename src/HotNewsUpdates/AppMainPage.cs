@@ -157,7 +157,7 @@ namespace HotNewsUpdates
                     // below.
                     _ = MainThread.InvokeOnMainThreadAsync(() =>
                     {
-                        newsCategories.Items.Clear();
+                        newsCategories.ItemsSource = null;
                         newsItems.Clear();
                         return;
                     });
@@ -302,7 +302,7 @@ namespace HotNewsUpdates
 
                     _ = MainThread.InvokeOnMainThreadAsync(() =>
                     {
-                        newsCategories.Items.Clear();
+                        newsCategories.ItemsSource = null;
                         newsItems.Clear();
                         return;
                     });

@@ -1760,8 +1760,8 @@ namespace HotNewsUpdates
                     // does not start a category load.
                     searchText = entrybox.Text;
                     RetrieveNewsItems();
-                    newsCategories.SelectedIndex = -1;
                     newsCategories.ItemsSource = null;
+                    newsCategories.SelectedIndex = -1;
                     alert.ClosePopUp();
                 }
             };

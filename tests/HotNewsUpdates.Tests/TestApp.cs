@@ -46,7 +46,7 @@ sealed class TestApp : IDisposable
     public static Page Screen => Application.Current.Windows[0].Page;
 
     /// <summary>Polls the condition on the UI thread until it holds, for at most 20 seconds.</summary>
-    public static async Task Until(Func<bool> condition)
+    public static async Task Until(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
     {
         for (int i = 0; i < 400; i++)
         {
@@ -54,7 +54,7 @@ sealed class TestApp : IDisposable
                 return;
             await Task.Delay(50);
         }
-        Assert.Fail("timed out");
+        Assert.Fail("timed out at line " + line);
     }
 
     public Task Start() => Ui(() =>

@@ -23,7 +23,7 @@ public class JobTests
         Assert.IsType<InitialSetUp>(Screen);
         await Ui(() => Find<LorraRoButton>(Screen, b => b.Text == "Continue").PerformClick());
         Assert.IsType<InitialSetUpInstructions>(Screen);
-        Assert.Equal(6, All<Label>(Screen).Count());
+        Assert.Equal(5, All<Label>(Screen).Count(l => !string.IsNullOrEmpty(l.Text)));
         await Ui(() => Find<LorraRoButton>(Screen, b => b.Text == "Next").PerformClick());
         Assert.IsType<CashCalCPlus.CountrySettings>(Screen);
         Assert.Equal(InitialisationStatus.RequiresSetUp, AppGlobal.GetStartUpStatus());

@@ -82,7 +82,7 @@ public class JobTests
         using TestApp app = new TestApp(India);
         AppMainPage page = await app.OpenNews();
         await Until(() => page.newsItems.Count == 2);
-        File.WriteAllText(Path.Combine(app.Folder, "news.xml"), "<NEWSSERVER>" + India + Item(6, "1", "Fresh story", "2026-12-14T10:00:00Z") + Item(7, "0", "Zero", "2026-12-14T10:00:00Z") + "</NEWSSERVER>");
+        app.Data(India + Item(6, "1", "Fresh story", "2026-12-14T10:00:00Z") + Item(7, "0", "Zero", "2026-12-14T10:00:00Z"));
         await Ui(() => Find<RefreshView>(page, r => true).Command.Execute(null));
         await Until(() => page.newsItems.Count == 3 && page.newsItems[0].Title == "Fresh story");
         await Ui(() => Tap(Find<Label>(page, l => l.Text == "↻")));
@@ -119,9 +119,9 @@ public class JobTests
             + "<item><title>Newest story</title><pubDate>Mon, 14 Dec 2026 08:00:00 +0530</pubDate><link>/b</link><media:content url='/b.jpg' /></item>"
             + "<item><title>Older story</title><pubDate>Fri, 11 Dec 2026 08:00:00 GMT</pubDate><link>/c</link></item></channel></rss>");
         string link = $"PUBLISHERID='7' LANGUAGE='ENGLISH' TITLE='title' PUBDATE='pubDate' LINK='link' IMAGELINK='media:content' LINKURL='{feed}'";
-        File.WriteAllText(Path.Combine(app.Folder, "news.xml"), "<NEWSSERVER>" + India
+        app.Data(India
             + "<PUBLISHERS ID='7' NAME='Daily Example' WEBSITE='https://daily.example' LOGOFILENAME='daily.png' COUNTRY='INDIA' />"
-            + $"<NEWSLINKS NEWSCATEGORY='2' {link} /><NEWSLINKS NEWSCATEGORY='1' {link} /></NEWSSERVER>");
+            + $"<NEWSLINKS NEWSCATEGORY='2' {link} /><NEWSLINKS NEWSCATEGORY='1' {link} />");
         AppMainPage page = await app.OpenNews();
         await Until(() => page.newsItems.Count == 2);
         await Ui(() => Tab(page, 3));

@@ -27,7 +27,7 @@ sealed class TestApp : IDisposable
     {
         UiDispatcher.Start();
         AppDatabase.DatabasePath = Path.Combine(Folder, "app.json");
-        File.WriteAllText(Path.Combine(Folder, "news.xml"), "<NEWSSERVER>" + rows + "</NEWSSERVER>");
+        Data(rows);
         Environment.SetEnvironmentVariable("LORRARO_SERVER_DATA", Path.Combine(Folder, "news.xml"));
         AppGlobal.IsInternetAvailable = true;
         AppGlobal.UserSelectedCountryName = country;
@@ -35,6 +35,9 @@ sealed class TestApp : IDisposable
     }
 
     public string Output => output.ToString();
+
+    /// <summary>Writes the news server's data: its tables' rows.</summary>
+    public void Data(string rows) => File.WriteAllText(Path.Combine(Folder, "news.xml"), "<NEWSSERVER>" + rows + "</NEWSSERVER>");
 
     public static string Item(int id, string category, string title, string date, string country = "INDIA", string language = "ENGLISH", string content = "") =>
         $"<NEWSITEMS ID='{id}' CATEGORY='{category}' COUNTRY='{country}' LANGUAGE='{language}' PUBDATE='{date}' TITLE='{title}' CONTENT='{content}' LINK='https://news.example/{id}' PROVIDERNAME='Provider {id}' />";

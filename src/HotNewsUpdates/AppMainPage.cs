@@ -181,10 +181,10 @@ namespace HotNewsUpdates
                         if (newslinks.Rows.Count > 0)
                         {
                             List<string> categoryitems = new List<string>();
-                            foreach (System.Data.DataRow item in newslinks.Rows)
+                            foreach (System.Data.DataRow item in newslinks.Rows.Cast<System.Data.DataRow>().ToArray())
                             {
-                                // Rows with a null NEWSCATEGORY are skipped. This leaves picker
-                                // positions out of step with newslinks row indexes, which other
+                                // Rows with a null NEWSCATEGORY are dropped from newslinks, so
+                                // picker positions stay in step with its row indexes, which other
                                 // code indexes by picker position.
                                 if (item[item.Table.Columns["NEWSCATEGORY"].Ordinal] != DBNull.Value)
                                 {
@@ -246,6 +246,8 @@ namespace HotNewsUpdates
                                     else
                                         categoryitems.Add(((NewsCategory)Convert.ToInt16(item[item.Table.Columns["NEWSCATEGORY"].Ordinal].ToString())).ToString());
                                 }
+                                else
+                                    newslinks.Rows.Remove(item);
                             }
                             _ = MainThread.InvokeOnMainThreadAsync(() =>
                             {
@@ -312,9 +314,8 @@ namespace HotNewsUpdates
                     {
                     LorraRo.TextEncryption.Encrypt(!string.IsNullOrEmpty(AppGlobal.UserSelectedCountryName) ? AppGlobal.UserSelectedCountryName.ToUpper() : AppGlobal.GetUserCountryName.ToUpper(), AppGlobal.GetPassword), LorraRo.TextEncryption.Encrypt(CurrentLanguage, AppGlobal.GetPassword)
                     };
-                    // The server switch is checked against UserSelectedLanguage directly. An empty
-                    // language therefore counts as non-English here, unlike in the fetch methods.
-                    if (AppGlobal.UserSelectedCountryName == "INDIA" && AppGlobal.UserSelectedLanguage != "ENGLISH")
+                    // An empty language counts as English here, as in the fetch methods.
+                    if (AppGlobal.UserSelectedCountryName == "INDIA" && CurrentLanguage != "ENGLISH")
                     {
                         _cp.SwitchServer(LorraRoServers.TAMILNADU);
                     }
@@ -436,18 +437,18 @@ namespace HotNewsUpdates
         /// <summary>
         /// Reloads the list from offset 0 for one of three modes: a broad search when searchText is
         /// set, an RSS feed when a publisher is chosen, or otherwise the selected default category.
-        /// It runs on a pool thread. isretrieving is checked before Task.Run but set inside it, so
-        /// two calls in quick succession can both pass the check.
+        /// It runs on a pool thread. isretrieving is set before Task.Run, so a second call while
+        /// one runs returns at once.
         /// </summary>
         internal async void RetrieveNewsItems()
         {
 
             if (isretrieving)
                 return;
+            isretrieving = true;
             _ = Task.Run(async () =>
             {
                 List<LorraRo.Models.NewsItem> _news = null;
-                isretrieving = true;
                 try
                 {
                     if (!AppGlobal.IsInternetAvailable)
@@ -529,7 +530,7 @@ namespace HotNewsUpdates
                                             news = await cp.NewsItemsBroadSearch(data);
                                         }
                                     }
-                                    else
+                                    else if (news.Count == 0)
                                     {
                                         data[7] = "0";
                                         currentsearchstage = Searchstage.AnyMatch;
@@ -834,11 +835,13 @@ namespace HotNewsUpdates
                         // server returned, because duplicates were removed in between.
                         offset = displayedcount;
                         // When a search produced five items or fewer, the next stage is fetched at
-                        // once so the list does not stay nearly empty.
+                        // once so the list does not stay nearly empty. isretrieving is cleared
+                        // first so that call is not refused.
                         if (offset <= 5 && !String.IsNullOrEmpty(searchText))
                         {
                             if (currentsearchstage == Searchstage.And || currentsearchstage== Searchstage.Or)
                             {
+                                isretrieving = false;
                                 RetrieveMoreNewsItems();
                             }
                         }
@@ -962,7 +965,7 @@ namespace HotNewsUpdates
                                         news = await cp.NewsItemsBroadSearch(data);
                                     }
                                 }
-                                else
+                                else if (news.Count == 0)
                                 {
                                     data[7] = "0";
                                     data[6] = "0";
@@ -990,9 +993,7 @@ namespace HotNewsUpdates
                                 data[7] = "0";
                             data[6] = "0";
                             offset = 0;
-                                // The stage stays Or while data[7] is cleared. The next call
-                                // therefore sends the same flags that AnyMatch uses.
-                                currentsearchstage = Searchstage.Or;
+                                currentsearchstage = Searchstage.AnyMatch;
                                 news = await cp.NewsItemsBroadSearch(data);
                                 if (news == null)
                                 {
@@ -1135,14 +1136,14 @@ namespace HotNewsUpdates
                         RemoveDuplicate(ref _news);
                         // When every item was a duplicate while not searching, the code skips 50
                         // ahead and fetches again. ismoreretrieving is cleared first so the
-                        // recursive call is not refused. Execution then continues with the empty
-                        // list.
+                        // recursive call is not refused, and this call returns.
                         if (_news.Count == 0 && string.IsNullOrEmpty(searchText))
                         {
                             offset += 50;
                             ismoreretrieving = false;
                             this.StopProcessing();
                             RetrieveMoreNewsItems();
+                            return;
                         }
                         // While searching, a batch made only of duplicates moves on to the next
                         // stage instead of ending, unless the stage is already AnyMatch.

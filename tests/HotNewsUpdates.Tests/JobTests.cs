@@ -121,7 +121,7 @@ public class JobTests
         string link = $"PUBLISHERID='7' LANGUAGE='ENGLISH' TITLE='title' PUBDATE='pubDate' LINK='link' IMAGELINK='media:content' LINKURL='{feed}'";
         app.Data(India
             + "<PUBLISHERS ID='7' NAME='Daily Example' WEBSITE='https://daily.example' LOGOFILENAME='daily.png' COUNTRY='INDIA' />"
-            + $"<NEWSLINKS NEWSCATEGORY='2' {link} /><NEWSLINKS NEWSCATEGORY='1' {link} />");
+            + $"<NEWSLINKS PUBLISHERID='7' LANGUAGE='ENGLISH' /><NEWSLINKS NEWSCATEGORY='2' {link} /><NEWSLINKS NEWSCATEGORY='1' {link} />");
         AppMainPage page = await app.OpenNews();
         await Until(() => page.newsItems.Count == 2);
         await Ui(() => Tab(page, 3));

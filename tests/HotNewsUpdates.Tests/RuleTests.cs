@@ -20,21 +20,14 @@ public class RuleTests
     [Fact]
     public async Task SearchFallsBackFromAllWholeWordsToAnyMatch()
     {
-        using TestApp app = new TestApp("<PRODUCT STATUS='AVAILABLE' />"
-            + Item(1, "1", "Heavy rainfall in Kerala", "2026-12-12T08:00:00Z")
-            + Item(2, "1", "Storm warning for coast", "2026-12-13T08:00:00Z")
-            + Item(3, "1", "Rain and storm hit Delhi", "2026-12-14T08:00:00Z"));
+        const string Available = "<PRODUCT STATUS='AVAILABLE' />";
+        using TestApp app = new TestApp(Available + string.Concat(Enumerable.Range(1, 50).Select(i => Item(100 + i, "1", "Rain storm " + i, new DateTime(2026, 12, 1).AddMinutes(i).ToString("s") + "Z")))
+            + Item(1, "1", "Storm only", "2026-12-14T08:00:00Z") + Item(2, "1", "Stormy night", "2026-12-15T08:00:00Z"));
         AppMainPage page = await app.OpenNews();
-        await Until(() => page.newsItems.Count == 3);
-        // All words whole, all words anywhere in a word, any word whole (then any match), any match.
-        foreach ((string words, string[] titles) in new[]
+        CollectionView list = await Ui(() => Find<CollectionView>(page, l => true));
+        async Task Search(string words)
         {
-            ("rain storm", new[] { "Rain and storm hit Delhi" }),
-            ("rainfal kerala", new[] { "Heavy rainfall in Kerala" }),
-            ("storm kerala", new[] { "Rain and storm hit Delhi", "Storm warning for coast", "Heavy rainfall in Kerala" }),
-            ("rainf coastal", new[] { "Heavy rainfall in Kerala" }),
-        })
-        {
+            await Until(() => !Find<ActivityIndicator>(page, a => true).IsRunning);
             await Ui(() => Find<LorraRoButton>(page, b => (b.ImageSource as FileImageSource)?.File == "search.png").PerformClick());
             await Until(() => Shell.Current.Navigation.ModalStack.Count == 1);
             await Ui(() =>
@@ -43,6 +36,31 @@ public class RuleTests
                 Find<LorraRoEntry>(popup, e => true).Text = words;
                 Find<LorraRoButton>(popup, b => b.Text == " Search ").PerformClick();
             });
+        }
+        // Paging on: the all-words stage runs out, and the any-word stage's page comes before any match.
+        await Until(() => page.newsItems.Count == 50);
+        await Search("rain storm");
+        await Until(() => page.newsItems.Count == 50 && page.newsItems[0].Title == "Rain storm 50" && !Find<ActivityIndicator>(page, a => true).IsRunning);
+        await Ui(() => list.RemainingItemsThresholdReachedCommand.Execute(null));
+        await Until(() => page.newsItems.Count == 51 && page.newsItems[50].Title == "Storm only");
+        await Ui(() => list.RemainingItemsThresholdReachedCommand.Execute(null));
+        await Until(() => page.newsItems.Count == 52 && page.newsItems[51].Title == "Stormy night");
+        app.Data(Available
+            + Item(1, "1", "Heavy rainfall in Kerala", "2026-12-12T08:00:00Z")
+            + Item(2, "1", "Storm warning for coast", "2026-12-13T08:00:00Z")
+            + Item(3, "1", "Rain and storm hit Delhi", "2026-12-14T08:00:00Z")
+            + Item(4, "1", "Stormy night ahead", "2026-12-15T08:00:00Z"));
+        // All words whole (five or fewer found: the next stage appended), any word whole (any match appended),
+        // any match, all words anywhere in a word.
+        foreach ((string words, string[] titles) in new[]
+        {
+            ("rain storm", new[] { "Rain and storm hit Delhi", "Storm warning for coast" }),
+            ("storm kerala", new[] { "Rain and storm hit Delhi", "Storm warning for coast", "Heavy rainfall in Kerala", "Stormy night ahead" }),
+            ("rainf coastal", new[] { "Heavy rainfall in Kerala" }),
+            ("rainfal kerala", new[] { "Heavy rainfall in Kerala" }),
+        })
+        {
+            await Search(words);
             await Until(() => Titles(page).SequenceEqual(titles) && !Find<ActivityIndicator>(page, a => true).IsRunning);
         }
     }

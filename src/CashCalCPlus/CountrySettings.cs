@@ -76,7 +76,7 @@ namespace CashCalCPlus
                     await new AppDatabase().Update_UserSetUpCompletedStatus(true);
                     // Replacing MainPage drops the setup pages, so there is no back navigation
                     // into them.
-                    Microsoft.Maui.Controls.Application.Current.MainPage = new AppShell(); ;
+                    Microsoft.Maui.Controls.Application.Current.MainPage = new AppShell();
                 });
             };
 

@@ -8,9 +8,7 @@ public class About : TabbedPage
 {
     public About()
     {
-        NavigationPage Mainpage = new NavigationPage();
-        // Each tab is built from this template as an AboutAppPage; the NavigationPage above is
-        // never used.
+        // Each tab is built from this template as an AboutAppPage.
         ItemTemplate = new DataTemplate(() => { return new AboutAppPage("sdsdsd"); });
     }
 

@@ -38,7 +38,7 @@ namespace HotNewsUpdates
             AppGlobal.CanIgnoreSSL = false;
 
             // These lines are handed to every InitialSetUpInstructions page built below.
-            string[] sdf = { "Get updates of all the latest news in one place",
+            string[] instructions = { "Get updates of all the latest news in one place",
                 "News in multiple languages for all user convenience", "Easy switch to any country for the latest news updates",
                 "Search for any current news for instant updates worldwide", "Easy to share any news link to anyone"};
 
@@ -50,20 +50,20 @@ namespace HotNewsUpdates
                 // same instructions and CountrySettings target as a first start.
                 if (s == InitialisationStatus.RequiresSetUp || s == InitialisationStatus.SetupCompleted)
                 {
-                    var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
-                    var Sb = new InitialSetUp(false, "producticon.png", "", null, Sa);
-                    AppGlobal.InitialiseLorraRo(Sb, g, d, true);
-                    Application.Current.MainPage = Sb;
+                    var instructionsPage = new InitialSetUpInstructions(instructions, true, true, false) { TargetPage = new CountrySettings() };
+                    var setUpPage = new InitialSetUp(false, "producticon.png", "", null, instructionsPage);
+                    AppGlobal.InitialiseLorraRo(setUpPage, g, d, true);
+                    Application.Current.MainPage = setUpPage;
                 }
                 else if (s == InitialisationStatus.AppIsSetAsUnAvailable)
                 {
 
-                    var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
+                    var instructionsPage = new InitialSetUpInstructions(instructions, true, true, false) { TargetPage = new CountrySettings() };
                     // The same setup flow as above, but with true as the first argument for an
                     // unavailable app.
-                    var Sb = new InitialSetUp(true, "producticon.png", "", null, Sa);
-                    AppGlobal.InitialiseLorraRo(Sb, g, d, true);
-                    Application.Current.MainPage = Sb;
+                    var setUpPage = new InitialSetUp(true, "producticon.png", "", null, instructionsPage);
+                    AppGlobal.InitialiseLorraRo(setUpPage, g, d, true);
+                    Application.Current.MainPage = setUpPage;
                 }
                 else if (s == InitialisationStatus.AppVersionExpired)
                 {
@@ -88,10 +88,10 @@ namespace HotNewsUpdates
             }
             else
             {
-                var Sa = new InitialSetUpInstructions(sdf, true, true, false) { TargetPage = new CountrySettings() };
-                var Sb = new InitialSetUp(false, "", "", null, Sa);
-                AppGlobal.InitialiseLorraRo(Sb, g, d, true);
-                Application.Current.MainPage = Sb;
+                var instructionsPage = new InitialSetUpInstructions(instructions, true, true, false) { TargetPage = new CountrySettings() };
+                var setUpPage = new InitialSetUp(false, "", "", null, instructionsPage);
+                AppGlobal.InitialiseLorraRo(setUpPage, g, d, true);
+                Application.Current.MainPage = setUpPage;
             }
         }
     }

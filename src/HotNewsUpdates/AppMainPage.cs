@@ -163,17 +163,17 @@ namespace HotNewsUpdates
                     });
                     String CurrentLanguage = string.IsNullOrEmpty(AppGlobal.UserSelectedLanguage) ? "ENGLISH" : AppGlobal.UserSelectedLanguage;
                     LorraRo.ClientLorraRo _cp = new LorraRo.ClientLorraRo();
-                    List<string> ad = new List<string>
+                    List<string> data = new List<string>
                     {
                     NewsProviderId,
                     LorraRo.TextEncryption.Encrypt(CurrentLanguage,AppGlobal.GetPassword)
                     };
-                    newslinks = await _cp.GetActiveNewsLinks(ad);
+                    newslinks = await _cp.GetActiveNewsLinks(data);
                     if (newslinks == null)
                     {
                         if (await _cp.ChangeToNextAvailableServiceServer())
                         {
-                            newslinks = await _cp.GetActiveNewsLinks(ad);
+                            newslinks = await _cp.GetActiveNewsLinks(data);
                         }
                     }
                     if (newslinks != null)
@@ -272,7 +272,7 @@ namespace HotNewsUpdates
                         AppGlobal.DisplayAlert(currentNewsProviderName, "Unable to retrieve list of news categories from selected news publisher.", "Ok", "", AppPathType.AppFile);
                     }
                     _cp = null;
-                ad = null;
+                data = null;
                 CurrentLanguage = null;
                 }
                 catch { }
@@ -310,7 +310,7 @@ namespace HotNewsUpdates
                     });
                     String CurrentLanguage = string.IsNullOrEmpty(AppGlobal.UserSelectedLanguage) ? "ENGLISH" : AppGlobal.UserSelectedLanguage;
                     LorraRo.ClientLorraRo _cp = new LorraRo.ClientLorraRo();
-                    List<string> ad = new List<string>
+                    List<string> data = new List<string>
                     {
                     LorraRo.TextEncryption.Encrypt(!string.IsNullOrEmpty(AppGlobal.UserSelectedCountryName) ? AppGlobal.UserSelectedCountryName.ToUpper() : AppGlobal.GetUserCountryName.ToUpper(), AppGlobal.GetPassword), LorraRo.TextEncryption.Encrypt(CurrentLanguage, AppGlobal.GetPassword)
                     };
@@ -320,12 +320,12 @@ namespace HotNewsUpdates
                         _cp.SwitchServer(LorraRoServers.TAMILNADU);
                     }
 
-                    defaultcategories = await _cp.GetCurrentNewsCategories(ad);
+                    defaultcategories = await _cp.GetCurrentNewsCategories(data);
                     if (defaultcategories == null)
                     { 
                         if (await _cp.ChangeToNextAvailableServiceServer())
                         {
-                            defaultcategories = await _cp.GetCurrentNewsCategories(ad);
+                            defaultcategories = await _cp.GetCurrentNewsCategories(data);
                         }
                     }
                     if (defaultcategories != null)
@@ -423,7 +423,7 @@ namespace HotNewsUpdates
                     }
 
                     _cp = null;
-                    ad = null;
+                    data = null;
                     CurrentLanguage = null;
                 }
                 catch (Exception ex) { }
@@ -791,41 +791,41 @@ namespace HotNewsUpdates
                         while (displayedcount < _news.Count)
                         {
                             LorraRo.Models.NewsItem newsitem = _news[displayedcount];
-                            NewsItemC newscat = new NewsItemC();
-                            newscat.Content = newsitem.Content;
-                            newscat.description = newsitem.description;
-                            newscat.FeedType = newsitem.FeedType;
-                            newscat.ID = newsitem.ID;
-                            newscat.ImageUrl = newsitem.ImageUrl;
-                            newscat.Link = newsitem.Link;
-                            newscat.PublishDate = string.IsNullOrEmpty(currentNewsProviderName) ? newsitem.PublishDate.ToLocalTime() : newsitem.PublishDate;
-                            newscat.Title = newsitem.Title;
-                            newscat.VideoUrl = newsitem.VideoUrl;
-                            newscat.LOGOFILENAME = !string.IsNullOrEmpty(newsitem.LOGOFILENAME) ? newsitem.LOGOFILENAME : CurrentNewsproviderLogoFilename;
-                            newscat.PROVIDERNAME = !string.IsNullOrEmpty(newsitem.PROVIDERNAME) ? newsitem.PROVIDERNAME : currentNewsProviderName;
-                            newscat.ImageLocalPath = "";
+                            NewsItemC listitem = new NewsItemC();
+                            listitem.Content = newsitem.Content;
+                            listitem.description = newsitem.description;
+                            listitem.FeedType = newsitem.FeedType;
+                            listitem.ID = newsitem.ID;
+                            listitem.ImageUrl = newsitem.ImageUrl;
+                            listitem.Link = newsitem.Link;
+                            listitem.PublishDate = string.IsNullOrEmpty(currentNewsProviderName) ? newsitem.PublishDate.ToLocalTime() : newsitem.PublishDate;
+                            listitem.Title = newsitem.Title;
+                            listitem.VideoUrl = newsitem.VideoUrl;
+                            listitem.LOGOFILENAME = !string.IsNullOrEmpty(newsitem.LOGOFILENAME) ? newsitem.LOGOFILENAME : CurrentNewsproviderLogoFilename;
+                            listitem.PROVIDERNAME = !string.IsNullOrEmpty(newsitem.PROVIDERNAME) ? newsitem.PROVIDERNAME : currentNewsProviderName;
+                            listitem.ImageLocalPath = "";
                             // Each add waits for the main thread, so the UI receives items one by
                             // one in sorted order. The closure reads displayedcount, which is safe
                             // only because the add is awaited before displayedcount++ runs.
                             await MainThread.InvokeOnMainThreadAsync<bool>(async () =>
                             {
-                                newsItems.Add(newscat);
+                                newsItems.Add(listitem);
                                 // A sponsored slot follows every fifth item: after index 4, 9, 14,
                                 // and so on. With 23 items that makes 4 slots. When the ad request
                                 // returned fewer entries than slots, the extra slots are added
                                 // with AdDATA left null.
                                 if (displayedcount % 5 == 4 && AppGlobal.LorraRoAdvertisementStatus)
                                 {
-                                    NewsItemC newscat2 = new NewsItemC();
-                                    newscat2.IsAd = true;
+                                    NewsItemC aditem = new NewsItemC();
+                                    aditem.IsAd = true;
                                     if (adresult != null)
                                     {
                                         if (adresult.Count > adsadded)
                                         {
-                                            newscat2.AdDATA = adresult[adsadded++];
+                                            aditem.AdDATA = adresult[adsadded++];
                                         }
                                     }
-                                    newsItems.Add(newscat2);
+                                    newsItems.Add(aditem);
                                 }
                                 return true;
                             });
@@ -1238,34 +1238,34 @@ namespace HotNewsUpdates
                         while (displayedcount < _news.Count)
                         {
                             LorraRo.Models.NewsItem newsitem = _news[displayedcount];
-                            NewsItemC newscat = new NewsItemC();
-                            newscat.Content = newsitem.Content;
-                            newscat.description = newsitem.description;
-                            newscat.FeedType = newsitem.FeedType;
-                            newscat.ID = newsitem.ID;
-                            newscat.ImageUrl = newsitem.ImageUrl;
-                            newscat.Link = newsitem.Link;
-                            newscat.PublishDate = string.IsNullOrEmpty(currentNewsProviderName) ? newsitem.PublishDate.ToLocalTime() : newsitem.PublishDate;
-                            newscat.Title = newsitem.Title;
-                            newscat.VideoUrl = newsitem.VideoUrl;
-                            newscat.LOGOFILENAME = !string.IsNullOrEmpty(newsitem.LOGOFILENAME) ? newsitem.LOGOFILENAME : CurrentNewsproviderLogoFilename;
-                            newscat.PROVIDERNAME = !string.IsNullOrEmpty(newsitem.PROVIDERNAME) ? newsitem.PROVIDERNAME : currentNewsProviderName;
-                            newscat.ImageLocalPath = "";
+                            NewsItemC listitem = new NewsItemC();
+                            listitem.Content = newsitem.Content;
+                            listitem.description = newsitem.description;
+                            listitem.FeedType = newsitem.FeedType;
+                            listitem.ID = newsitem.ID;
+                            listitem.ImageUrl = newsitem.ImageUrl;
+                            listitem.Link = newsitem.Link;
+                            listitem.PublishDate = string.IsNullOrEmpty(currentNewsProviderName) ? newsitem.PublishDate.ToLocalTime() : newsitem.PublishDate;
+                            listitem.Title = newsitem.Title;
+                            listitem.VideoUrl = newsitem.VideoUrl;
+                            listitem.LOGOFILENAME = !string.IsNullOrEmpty(newsitem.LOGOFILENAME) ? newsitem.LOGOFILENAME : CurrentNewsproviderLogoFilename;
+                            listitem.PROVIDERNAME = !string.IsNullOrEmpty(newsitem.PROVIDERNAME) ? newsitem.PROVIDERNAME : currentNewsProviderName;
+                            listitem.ImageLocalPath = "";
                             await MainThread.InvokeOnMainThreadAsync<bool>(async () =>
                             {
-                                newsItems.Add(newscat);
+                                newsItems.Add(listitem);
                                 if (displayedcount % 5 == 4 && AppGlobal.LorraRoAdvertisementStatus)
                                 {
-                                    NewsItemC newscat2 = new NewsItemC();
-                                    newscat2.IsAd = true;
+                                    NewsItemC aditem = new NewsItemC();
+                                    aditem.IsAd = true;
                                     if (adresult != null)
                                     {
                                         if (adresult.Count > adsadded)
                                         {
-                                            newscat2.AdDATA = adresult[adsadded++];
+                                            aditem.AdDATA = adresult[adsadded++];
                                         }
                                     }
-                                    newsItems.Add(newscat2);
+                                    newsItems.Add(aditem);
                                 }
                                 return true;
                             });
@@ -1519,7 +1519,7 @@ namespace HotNewsUpdates
             {
                 Margin = new Microsoft.Maui.Thickness(5, 0)
             };
-            refreshView.Command = new Command(RefreshDataButton_Clicked);
+            refreshView.Command = new Command(refreshView_Refreshing);
 
             newsitemslist = new Microsoft.Maui.Controls.CollectionView()
             {
@@ -1530,7 +1530,7 @@ namespace HotNewsUpdates
             newsitemslist.ItemsLayout = new Microsoft.Maui.Controls.LinearItemsLayout(Microsoft.Maui.Controls.ItemsLayoutOrientation.Vertical) { ItemSpacing = 1 };
             // Paging starts when five or fewer items remain below the visible ones.
             newsitemslist.RemainingItemsThreshold = 5;
-            newsitemslist.RemainingItemsThresholdReachedCommand = new Command(() => RefreshDataButton_Clicked2(null, null));
+            newsitemslist.RemainingItemsThresholdReachedCommand = new Command(() => newsitemslist_RemainingItemsThresholdReached(null, null));
             logoanimation = new ProcessingCircleAnimation(200,"",ProcessingAnimationType.LorraRo);
             logoanimation.HorizontalOptions = LayoutOptions.CenterAndExpand;
             logoanimation.VerticalOptions= LayoutOptions.CenterAndExpand;
@@ -1676,7 +1676,7 @@ namespace HotNewsUpdates
         /// A threshold hit during pull-to-refresh is ignored, so the reload is not mixed with an
         /// append.
         /// </summary>
-        void RefreshDataButton_Clicked2(object s, EventArgs ea)
+        void newsitemslist_RemainingItemsThresholdReached(object s, EventArgs ea)
         {
             if (refreshView.IsRefreshing)
                 return;
@@ -1687,7 +1687,7 @@ namespace HotNewsUpdates
             catch { }
         }
 
-        void RefreshDataButton_Clicked(object o)
+        void refreshView_Refreshing(object o)
         {
             RetrieveNewsItems();
         }

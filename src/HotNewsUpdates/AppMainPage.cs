@@ -56,7 +56,7 @@ namespace HotNewsUpdates
         private LorraRoButton search;
         private ProcessingCircleAnimation logoanimation;
 
-        private AppMainPage.Searchstage currentsearchstage;
+        private Searchstage currentsearchstage;
 
         private string currentNewsProviderID;
         private string currentNewsProviderName;
@@ -92,8 +92,7 @@ namespace HotNewsUpdates
         {
             if (MainThread.IsMainThread)
             {
-                string text = "";
-                text = "Hot News " + Environment.NewLine;
+                string text = "Hot News " + Environment.NewLine;
                 text += "=========" + Environment.NewLine;
                 text += "Get all the latest news updates in one place." + Environment.NewLine;
                 text += "News in multiple languages for all user convenience." + Environment.NewLine;
@@ -114,7 +113,6 @@ namespace HotNewsUpdates
                 await MainThread.InvokeOnMainThreadAsync(() =>
                 {
                     this.ReferApp();
-                    return;
                 });
             }
         }
@@ -159,7 +157,6 @@ namespace HotNewsUpdates
                     {
                         newsCategories.ItemsSource = null;
                         newsItems.Clear();
-                        return;
                     });
                     String CurrentLanguage = string.IsNullOrEmpty(AppGlobal.UserSelectedLanguage) ? "ENGLISH" : AppGlobal.UserSelectedLanguage;
                     LorraRo.ClientLorraRo _cp = new LorraRo.ClientLorraRo();
@@ -271,9 +268,6 @@ namespace HotNewsUpdates
                     {
                         AppGlobal.DisplayAlert(currentNewsProviderName, "Unable to retrieve list of news categories from selected news publisher.", "Ok", "", AppPathType.AppFile);
                     }
-                    _cp = null;
-                data = null;
-                CurrentLanguage = null;
                 }
                 catch { }
                 finally
@@ -306,7 +300,6 @@ namespace HotNewsUpdates
                     {
                         newsCategories.ItemsSource = null;
                         newsItems.Clear();
-                        return;
                     });
                     String CurrentLanguage = string.IsNullOrEmpty(AppGlobal.UserSelectedLanguage) ? "ENGLISH" : AppGlobal.UserSelectedLanguage;
                     LorraRo.ClientLorraRo _cp = new LorraRo.ClientLorraRo();
@@ -409,7 +402,6 @@ namespace HotNewsUpdates
                             {
                                 Shell.Current.FlyoutIsPresented = true;
                                 this.StopProcessing();
-                                return;
                             });
                         }
                     }
@@ -421,10 +413,6 @@ namespace HotNewsUpdates
                             this.StopProcessing();
                         });
                     }
-
-                    _cp = null;
-                    data = null;
-                    CurrentLanguage = null;
                 }
                 catch (Exception ex) { }
                 finally
@@ -467,7 +455,6 @@ namespace HotNewsUpdates
                         newsItems.Clear();
 
                         currentsearchstage = Searchstage.None;
-                        return;
                     });
                     IList<LorraRo.Models.NewsItem> news = null;
                     LorraRo.ClientLorraRo cp = new LorraRo.ClientLorraRo();
@@ -571,8 +558,7 @@ namespace HotNewsUpdates
                     }
                     else if (!string.IsNullOrEmpty(currentNewsProviderName))
                     {
-                        string responseofpage = null;
-                        responseofpage = await cp.ReadWebResponseStringAsync(RSS_URL, LorraRo.LorraRo_FileTypes.HOTNEWS);
+                        string responseofpage = await cp.ReadWebResponseStringAsync(RSS_URL, LorraRo.LorraRo_FileTypes.HOTNEWS);
                         if (!string.IsNullOrEmpty(responseofpage))
                         {
                             // The string "-11" is treated as a failed fetch rather than as feed
@@ -854,7 +840,6 @@ namespace HotNewsUpdates
                     _ = MainThread.InvokeOnMainThreadAsync(() =>
                     {
                         refreshView.IsRefreshing = false;
-                        return;
                     });
                     this.StopProcessing(); if (logoanimation != null) logoanimation.StopProcessingAnimation();
                 }
@@ -1043,8 +1028,7 @@ namespace HotNewsUpdates
                 }
                 else if (!string.IsNullOrEmpty(currentNewsProviderName))
                 {
-                    string responseofpage = null;
-                    responseofpage = await cp.ReadWebResponseStringAsync(RSS_URL, LorraRo.LorraRo_FileTypes.HOTNEWS);
+                    string responseofpage = await cp.ReadWebResponseStringAsync(RSS_URL, LorraRo.LorraRo_FileTypes.HOTNEWS);
                     if (!string.IsNullOrEmpty(responseofpage))
                     {
                         if (responseofpage == "-11")
@@ -1192,7 +1176,7 @@ namespace HotNewsUpdates
                                     data.Add("4,5,8,19,15,17,26");
                                 else if (category == "13" || category == "51" || category == "8")
                                     data.Add("14,6,10,26");
-                                else if (category == "5" || category == "26" || category == "11" || category == "11")
+                                else if (category == "5" || category == "26" || category == "11")
                                     data.Add("21,7,23,17,26");
                                 else
                                     data.Add("");
@@ -1211,7 +1195,7 @@ namespace HotNewsUpdates
                                     data.Add("4,5,8,19,15,17,26");
                                 else if (category == "13" || category == "51" || category == "8")
                                     data.Add("14,6,10,26");
-                                else if (category == "5" || category == "26" || category == "11" || category == "11")
+                                else if (category == "5" || category == "26" || category == "11")
                                     data.Add("21,7,23,17,26");
                                 else
                                     data.Add("");
@@ -1613,8 +1597,7 @@ namespace HotNewsUpdates
                     else if (e.TabIndex == 5)
                     {
                         await Task.Delay(500);
-                        string aboutbody = "";
-                        aboutbody = "Hot News application is a tool for all individuals to keep themselves updated with all the latest news from the various news publishers. The news provided in this application is extracted from the websites of the providers as published or made available to the public. We consolidate all the publishers in one place for fast user accessibility and updates. We keep on adding and updating more and more news publishers for the latest news updates. ";
+                        string aboutbody = "Hot News application is a tool for all individuals to keep themselves updated with all the latest news from the various news publishers. The news provided in this application is extracted from the websites of the providers as published or made available to the public. We consolidate all the publishers in one place for fast user accessibility and updates. We keep on adding and updating more and more news publishers for the latest news updates. ";
                         aboutbody += "\n\nThis application is free to all individuals for their personal use only. We will keep on including more languages for the convenience of all the readers. ";
                         aboutbody += "\n\nWe do not rank any news publishers and the main features of the application are as below :-";
                         aboutbody += "\n1)\tConsolidation of news publishers in one place.";
@@ -1665,7 +1648,7 @@ namespace HotNewsUpdates
                 await Task.Delay(2000);
                 _ = MainThread.InvokeOnMainThreadAsync(() =>
                 {
-                    ShowAppFeatures(); return;
+                    ShowAppFeatures();
                 });
             });            
             newsCategories.SelectedIndexChanged += new EventHandler(newsCategories_SelectedIndexChanged);
